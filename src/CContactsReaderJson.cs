@@ -79,6 +79,7 @@ namespace CalleTo
                     {
                         throw ex;
                     }
+                    (ex as WebException)?.Response?.Dispose();
                 }
             } while (tries > 0);
 

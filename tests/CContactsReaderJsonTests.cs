@@ -22,7 +22,7 @@ namespace CalleTo.Tests
             IContactsReaderGeneric reader = reading(AuthenticationSchemes.Basic, n => 200, "ana", "jj8V50ZnybJlegzHW+x9cQ==");
 
             Assert.Equal(_body, reader.ConnectPublic());
-            HttpListenerBasicIdentity identity = (HttpListenerBasicIdentity)_requests[0].User.Identity;
+            var identity = (HttpListenerBasicIdentity)_requests[0].User.Identity;
             Assert.Equal("ana", identity.Name);
             Assert.Equal("s3cret pass", identity.Password);
         }
@@ -65,7 +65,7 @@ namespace CalleTo.Tests
             {
                 while (true)
                 {
-                    HttpListenerContext context = await listener.GetContextAsync();
+                    var context = await listener.GetContextAsync();
                     _requests.Add(context);
                     context.Response.StatusCode = status(_requests.Count);
                     context.Response.Close(Encoding.UTF8.GetBytes(_body), false);
