@@ -65,9 +65,7 @@ namespace CalleTo
 
                     request.Credentials = getCredential();
 
-                    HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-
-                    return response;
+                    return (HttpWebResponse)request.GetResponse();
                 }
                 catch (Exception ex)
                 {
